@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class PlayerSpawn : MonoBehaviour
+{
+    public GameObject player;
+    private GameObject palyer;
+    private bool moved;
+    
+    void Awake()
+    {
+        // The player is parented to this spawner; its position is synced on the first Update.
+        palyer = Instantiate(player, gameObject.transform);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (!moved)
+        {
+            palyer.transform.position = gameObject.transform.position;   
+            moved = true;
+        }
+    }
+}
