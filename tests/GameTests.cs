@@ -39,24 +39,29 @@ public class GameTests
     [Fact]
     public void LevelGenerationPlacesEveryRoomApart()
     {
-        Engine.Start(() =>
+        var randomCounts = new System.Collections.Generic.HashSet<int>();
+        for (int run = 0; run < 20; run++)
         {
-            RoomMovement generator = new GameObject("Level generator").AddComponent<RoomMovement>();
-            generator.randDistanceX = generator.randDistanceY = 5f;
-            generator.minRandomRooms = generator.maxRandomRooms = 2;
-            GameObject enemy = Level.Enemy();
-            generator.alwaysAppearRooms = new[] { Level.Room("A", 1, enemy), Level.Room("B", 1, enemy) };
-            generator.optionalRooms = new[] { Level.Room("O", 1, enemy), Level.Room("O", 1, enemy), Level.Room("O", 1, enemy) };
-            generator.randomRooms = new[] { Level.Room("R", 1, enemy), Level.Room("R", 1, enemy) };
-            generator.bossRooms = new[] { Level.Room("Boss", 1, Level.Boss()) };
-        });
-        Engine.Step(Dt);
+            Engine.Start(() =>
+            {
+                RoomMovement generator = new GameObject("Level generator").AddComponent<RoomMovement>();
+                generator.randDistanceX = generator.randDistanceY = 5f;
+                GameObject enemy = Level.Enemy();
+                generator.alwaysAppearRooms = new[] { Level.Room("A", 1, enemy), Level.Room("B", 1, enemy) };
+                generator.optionalRooms = new[] { Level.Room("O", 1, enemy), Level.Room("O", 1, enemy), Level.Room("O", 1, enemy) };
+                generator.randomRooms = new[] { Level.Room("R", 1, enemy), Level.Room("R", 1, enemy), Level.Room("R", 1, enemy) };
+                generator.bossRooms = new[] { Level.Room("Boss", 1, Level.Boss()) };
+            });
+            Engine.Step(Dt);
 
-        string[] names = All<Room>().Select(r => r.gameObject.name).OrderBy(n => n).ToArray();
-        Assert.Equal(new[] { "A", "B", "Boss", "O", "O", "R", "R" }, names);
-        Vector3[] spots = All<Room>().Select(r => r.transform.position).ToArray();
-        foreach (Vector3 a in spots)
-            Assert.All(spots.Where(b => !b.Equals(a)), b => Assert.True(Vector3.Distance(a, b) > 25f));
+            string[] names = All<Room>().Select(r => r.gameObject.name).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "A", "B", "Boss", "O", "O" }, names.Where(n => n != "R"));
+            randomCounts.Add(names.Count(n => n == "R"));
+            Vector3[] spots = All<Room>().Select(r => r.transform.position).ToArray();
+            foreach (Vector3 a in spots)
+                Assert.All(spots.Where(b => !b.Equals(a)), b => Assert.True(Vector3.Distance(a, b) > 25f));
+        }
+        Assert.Equal(new[] { 1, 2, 3 }, randomCounts.OrderBy(n => n));
     }
 
     [Fact]
@@ -110,6 +115,9 @@ public class GameTests
         player.TakeDamage(1);
         Assert.Equal(4, player.GetCurrentHealth());
         Assert.Equal(2, audio.playCount);
+        Engine.Step(Dt);
+        player.TakeDamage(1);
+        Assert.Equal(4, player.GetCurrentHealth());
     }
 
     [Fact]
