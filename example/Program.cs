@@ -170,10 +170,9 @@ public static class Level
 /// </summary>
 public static class Program
 {
-    public const float Step = 0.02f;
-
     public static void Main()
     {
+        const float step = 0.02f;
         Engine.Start(Level.Build);
         for (int frame = 1; frame <= 300; frame++)
         {
@@ -181,7 +180,7 @@ public static class Program
             Input.SetKey(KeyCode.E, frame == 10);
             Input.SetKey(KeyCode.Mouse0, frame > 50 && frame % 25 == 0);
             Input.mousePosition = new Vector3(-3f, 3f, 0f);
-            Engine.Step(Step);
+            Engine.Step(step);
             if (frame % 50 == 0)
             {
                 PlayerHealth player = Object.FindObjectOfType<PlayerHealth>();
