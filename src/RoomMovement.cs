@@ -103,6 +103,9 @@ public class RoomMovement : MonoBehaviour
 
     void MoveRoomsIfOverlap(GameObject room)
     {
+        // Earlier rooms were moved by their transforms only; the physics world takes their new
+        // places before the overlap query looks for them.
+        Physics2D.SyncTransforms();
         bool overlap = true;
         while (overlap)
         {

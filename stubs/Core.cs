@@ -131,6 +131,7 @@ namespace UnityEngine
         internal void Awaken()
         {
             if (!activeInHierarchy) return;
+            foreach (Collider2D collider in components.OfType<Collider2D>()) collider.pose = transform.position;
             foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().Where(b => !b.awoken).ToList())
             {
                 behaviour.awoken = true;
@@ -317,6 +318,7 @@ namespace UnityEngine
                 Live<MonoBehaviour>().Where(b => b.started).ToList().ForEach(b => Send(b, "LateUpdate"));
                 foreach (Rigidbody2D body in Live<Rigidbody2D>())
                     body.transform.position += (Vector3)(body.velocity * deltaTime);
+                Physics2D.SyncTransforms();
                 Triggers();
                 foreach (var due in destroys.Where(d => d.at <= Time.time + 1e-4f).ToList())
                 {
@@ -351,7 +353,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (!(a.isTrigger || b.isTrigger) || !Physics2D.Overlaps(a, b.transform.position, b.radius)) continue;
+                    if (!(a.isTrigger || b.isTrigger) || !Physics2D.Overlaps(a, b.pose, b.radius)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, "OnTriggerEnter2D", b));

@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         public bool isTrigger;
+        // Where the physics world has the collider: taken when it wakes and at each sync, not
+        // each time its transform moves.
+        internal Vector3 pose;
     }
 
     public enum ForceMode2D { Impulse = 1 }
@@ -25,7 +28,9 @@ namespace UnityEngine
             Engine.Live<Collider2D>().Where(c => Overlaps(c, point, radius)).ToArray();
 
         internal static bool Overlaps(Collider2D collider, Vector2 point, float radius) =>
-            Vector2.Distance(collider.transform.position, point) <= collider.radius + radius;
+            Vector2.Distance(collider.pose, point) <= collider.radius + radius;
+
+        public static void SyncTransforms() => Engine.Live<Collider2D>().ForEach(c => c.pose = c.transform.position);
     }
 
     // Screen units map one to one onto world units.
