@@ -3,13 +3,13 @@ using UnityEngine;
 public class PlayerSpawn : MonoBehaviour
 {
     public GameObject player;
-    private GameObject palyer;
+    private GameObject spawnedPlayer;
     private bool moved;
     
     void Awake()
     {
         // The player is parented to this spawner; its position is synced on the first Update.
-        palyer = Instantiate(player, gameObject.transform);
+        spawnedPlayer = Instantiate(player, gameObject.transform);
     }
 
     // Update is called once per frame
@@ -17,7 +17,7 @@ public class PlayerSpawn : MonoBehaviour
     {
         if (!moved)
         {
-            palyer.transform.position = gameObject.transform.position;   
+            spawnedPlayer.transform.position = gameObject.transform.position;   
             moved = true;
         }
     }
