@@ -142,7 +142,7 @@ public class Room : MonoBehaviour
     /// <summary>
     /// Radius exposed for other scripts; not used inside this class.
     /// </summary>
-    public float getRadiussy()
+    public float GetRadius()
     {
         return radiuss;
     }
