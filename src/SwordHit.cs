@@ -87,7 +87,7 @@ public class SwordHit : MonoBehaviour
             Rigidbody2D enemyRigidbody = other.GetComponent<Rigidbody2D>();
             Boss.TakeDamage(SwordDamage);
             // Bosses are not knocked back; their velocity is zeroed instead.
-            StartCoroutine(StopKnockbackinstant(enemyRigidbody));
+            StartCoroutine(StopKnockbackInstant(enemyRigidbody));
 
         }
     }
@@ -107,7 +107,7 @@ public class SwordHit : MonoBehaviour
         yield return null;
     }
     
-    private IEnumerator StopKnockbackinstant(Rigidbody2D enemy)
+    private IEnumerator StopKnockbackInstant(Rigidbody2D enemy)
     {
         if (enemy != null)
         {
