@@ -278,8 +278,6 @@ public class PlayerHealth : MonoBehaviour
 
     private void SetColor(SpriteRenderer graphic, Color newColor)
     {
-        Color currentColor = graphic.color;
-        
         graphic.color = newColor;
     }
     
@@ -287,8 +285,7 @@ public class PlayerHealth : MonoBehaviour
     {
         // The instance only hosts the display; the static queue is what any SplashText instance
         // reads.
-        GameObject splashTextObject = Instantiate(splashTextPrefab, transform.position, Quaternion.identity);
-        SplashText splashText = splashTextObject.GetComponent<SplashText>();
+        Instantiate(splashTextPrefab, transform.position, Quaternion.identity);
 
         SplashText.EnqueueSplashText(displayNameBroken, descriptionBroken, displaySpriteBroken);
 
