@@ -74,7 +74,7 @@ public class SwordControl : MonoBehaviour
         }
         else
         {
-            Debug.LogError("Prefab or spawn transform not assigned to the ObjectSpawner script!");
+            Debug.LogError("Prefab or spawn transform not assigned to the SwordControl script!");
         }
     }
 }
