@@ -62,14 +62,11 @@ public class PlayerHealth : MonoBehaviour
             }
         }
         
-        string HealthUp = "HealthUp";
-        var HealthUpCount = ItemManager.Instance.GetItemCount(HealthUp);
+        var HealthUpCount = ItemManager.Instance.GetItemCount("HealthUp");
 
-        string CursedDamage = "CursedDamage";
-        var CursedCount = ItemManager.Instance.GetItemCount(CursedDamage);
+        var CursedCount = ItemManager.Instance.GetItemCount("CursedDamage");
 
-        string CursedHP = "CursedHP";
-        var CursedCountHp = ItemManager.Instance.GetItemCount(CursedHP);
+        var CursedCountHp = ItemManager.Instance.GetItemCount("CursedHP");
         
         // Recomputed every frame from item counts, e.g. 2 HealthUp, 1 CursedDamage, 1 CursedHP
         // gives 6 + 4 - 2 + 4 = 12.
@@ -113,10 +110,9 @@ public class PlayerHealth : MonoBehaviour
             currentHealth -= damage;
             SavedStats.Instance.SetPlayerHealth(currentHealth);
             
-            string Rage = "Rage";
             // The first hit starts rage from a base; later hits while rage is still above zero
             // only add to it.
-            if (ItemManager.Instance.GetItemCount(Rage) != 0)
+            if (ItemManager.Instance.GetItemCount("Rage") != 0)
             {
                 if (rage == 0)
                 {
@@ -137,8 +133,7 @@ public class PlayerHealth : MonoBehaviour
 
             if (currentHealth <= 0)
             {
-                string GlassHeart = "GlassHeart";
-                var countGH = ItemManager.Instance.GetItemCount(GlassHeart);
+                var countGH = ItemManager.Instance.GetItemCount("GlassHeart");
                 
                 
                 // Revival heals one point per GlassHeart, removes them all, adds the broken item
@@ -228,8 +223,7 @@ public class PlayerHealth : MonoBehaviour
 
     public void StartRage()
     {
-        string Rage = "Rage";
-        var count = ItemManager.Instance.GetItemCount(Rage);
+        var count = ItemManager.Instance.GetItemCount("Rage");
         // Three seconds of rage plus one per Rage item, e.g. 2 items give 5; RageTimer removes one
         // per second.
         rage = 3 + count;
@@ -242,8 +236,7 @@ public class PlayerHealth : MonoBehaviour
 
     public void AddRage()
     {
-        string Rage = "Rage";
-        var count = ItemManager.Instance.GetItemCount(Rage);
+        var count = ItemManager.Instance.GetItemCount("Rage");
         rage += count;
     }
 
@@ -264,8 +257,7 @@ public class PlayerHealth : MonoBehaviour
 
     private void Cactus()
     {
-        string LEGO = "LEGO";
-        var count = ItemManager.Instance.GetItemCount(LEGO);
+        var count = ItemManager.Instance.GetItemCount("LEGO");
         if (count != 0)
         {
             // Each LEGO adds ten percent to the spawned cactus scale, e.g. 3 give 1.3 times.
@@ -293,8 +285,7 @@ public class PlayerHealth : MonoBehaviour
 
     private void Meteorite()
     {
-        string Meteorite = "Meteorite";
-        int meteoriteCount =  ItemManager.Instance.GetItemCount(Meteorite);
+        int meteoriteCount =  ItemManager.Instance.GetItemCount("Meteorite");
         if (meteoriteCount > 0)
         {
             for (int i = 0; i < meteoriteCount; i++)

@@ -99,9 +99,7 @@ public class Room : MonoBehaviour
 
     private void SpawnPillar()
     {
-        string Pillar = "Pillar";
-
-        var Count = ItemManager.Instance.GetItemCount(Pillar);
+        var Count = ItemManager.Instance.GetItemCount("Pillar");
         if (Count != 0)
         {
             Instantiate(pillarPrefab, transform.position, Quaternion.identity);

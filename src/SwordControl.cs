@@ -14,8 +14,7 @@ public class SwordControl : MonoBehaviour
 
     void Update()
     {
-        string Coffee = "Coffee";
-        var count = ItemManager.Instance.GetItemCount(Coffee);
+        var count = ItemManager.Instance.GetItemCount("Coffee");
         // Each Coffee cuts cooldown and lifetime by 0.05 seconds from 0.3, e.g. 2 give 0.2; floors
         // are 0.05 and 0.1.
         spawnCooldown = .3f - .05f * count;
@@ -59,8 +58,7 @@ public class SwordControl : MonoBehaviour
             // Instantiate the prefab at the spawn transform position
             GameObject spawnedPrefab = Instantiate(prefabToSpawn, spawnTransform.position, spawnTransform.rotation);
             
-            string Baguette = "Baguette";
-            var count = ItemManager.Instance.GetItemCount(Baguette);
+            var count = ItemManager.Instance.GetItemCount("Baguette");
             // Each Baguette adds ten percent to the spawned sword scale.
             swordSizeMultiplier = 1f + (0.1f * count);
             // Parented so the blade follows the spawn point for its short life.

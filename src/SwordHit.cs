@@ -34,14 +34,11 @@ public class SwordHit : MonoBehaviour
         EnemyHealth enemyHealth = other.GetComponent<EnemyHealth>();
         BossEnemy Boss = other.GetComponent<BossEnemy>();
 
-        string DamageUp = "DamageUp";
-        var DamageUpCount = ItemManager.Instance.GetItemCount(DamageUp);
+        var DamageUpCount = ItemManager.Instance.GetItemCount("DamageUp");
         
-        string CursedDamage = "CursedDamage";
-        var CursedCount = ItemManager.Instance.GetItemCount(CursedDamage);
+        var CursedCount = ItemManager.Instance.GetItemCount("CursedDamage");
         
-        string NukeJuice = "NukeJuice";
-        var NukeCount = ItemManager.Instance.GetItemCount(NukeJuice);
+        var NukeCount = ItemManager.Instance.GetItemCount("NukeJuice");
         
         
         if (isRage)
